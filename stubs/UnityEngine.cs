@@ -21,9 +21,7 @@ namespace UnityEngine
             copy.transform.position = position;
             foreach (var component in source.components.Where(c => !(c is Transform)))
             {
-                var clone = (Component)component.MemberwiseClone();
-                clone.gameObject = copy;
-                copy.components.Add(clone);
+                copy.Attach((Component)component.MemberwiseClone());
             }
             return copy;
         }
@@ -50,9 +48,17 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component, new()
         {
-            var component = new T { gameObject = this };
-            components.Add(component);
+            var component = new T();
+            Attach(component);
             return component;
+        }
+
+        internal void Attach(Component component)
+        {
+            component.gameObject = this;
+            components.Add(component);
+            (component as MonoBehaviour)?.Call("Awake");
+            (component as MonoBehaviour)?.Call("OnEnable");
         }
 
         public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
@@ -83,19 +89,21 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
+        internal bool started;
+
         public static void print(object message) => Debug.Log(message);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invoke { behaviour = this, methodName = methodName, due = Time.time + time, repeatRate = repeatRate });
 
-        internal void Call(string methodName, object value)
+        internal void Call(string methodName, object value = null)
         {
             var method = GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             method?.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value });
         }
     }
 
-    // The host's part: the scene, and the end of a frame.
+    // The host's part: the scene and its frames.
     public static class Engine
     {
         public class Invoke
@@ -109,6 +117,30 @@ namespace UnityEngine
         internal static readonly List<GameObject> destroyed = new List<GameObject>();
         internal static readonly List<Invoke> invokes = new List<Invoke>();
 
+        // Start once before a behaviour's first update, then FixedUpdate, Update and the invokes
+        // that fall due; at the end, Time.time advances by Time.deltaTime.
+        public static void Frame()
+        {
+            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            {
+                behaviour.started = true;
+                behaviour.Call("Start");
+            }
+            foreach (var method in new[] { "FixedUpdate", "Update" })
+                foreach (var behaviour in Behaviours().Where(b => b.started))
+                    behaviour.Call(method);
+            foreach (var invoke in invokes.Where(i => i.due <= Time.time).ToArray())
+            {
+                invoke.due += invoke.repeatRate;
+                invoke.behaviour.Call(invoke.methodName);
+            }
+            EndFrame();
+            Time.time += Time.deltaTime;
+        }
+
+        static MonoBehaviour[] Behaviours() => scene.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToArray();
+
+        // Key presses and releases end, and destroyed objects leave the scene with their invokes.
         public static void EndFrame()
         {
             Input.down.Clear();
