@@ -369,6 +369,7 @@ public class BikeController : MonoBehaviour
         {
             //no sound when not moving
             GetComponent<AudioSource>().Stop();
+            freeSpinSoundIsPlaying = ridingSoundIsPlaying = false;
 
             return;
         }

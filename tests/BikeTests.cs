@@ -193,6 +193,22 @@ public class BikeTests
     }
 
     [Fact]
+    public void RidingSoundComesBackAfterTheBikeHasStopped()
+    {
+        Ground(true);
+        bike.doAccelerate();
+        Step();
+        tire.velocity = new Vector2(20, 0);
+        Poll();
+        tire.velocity = new Vector2(0, 0);
+        Poll();
+        tire.velocity = new Vector2(20, 0);
+        Poll();
+        Assert.Equal(new[] { riding, riding }, audio.played);
+        Assert.True(audio.isPlaying);
+    }
+
+    [Fact]
     public void TheSavedBikeReplacesThisOneWithItsTuning()
     {
         bike.gameObject.SendMessage("showSelectedBike");
