@@ -98,7 +98,7 @@ public class BikeController : MonoBehaviour
         // After a crash no input forces apply until setCrashed(false).
         if (crashed == false)
         {
-            accelerateFunction2();
+            accelerateFunction();
             brakeFunction();
             leanBackFunction();
             leanForwardFunction();
@@ -108,7 +108,7 @@ public class BikeController : MonoBehaviour
 
     }
 
-    void accelerateFunction2()
+    void accelerateFunction()
     {
 
         // JointMotor2D is a struct, so every change must be assigned back to pider.motor.
