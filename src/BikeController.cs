@@ -233,9 +233,9 @@ public class BikeController : MonoBehaviour
 
     }
 
-    public void setCrashed(bool par)
+    public void setCrashed(bool isCrashed)
     {
-        crashed = par;
+        crashed = isCrashed;
     }
 
     void OnTriggerEnter2D(Collider2D other)
@@ -283,27 +283,27 @@ public class BikeController : MonoBehaviour
     void showSelectedBike()
     {
 
-        int num;
+        int selectedBike;
         GameObject tempBike = this.gameObject;
 
 
         // With no saved choice, bike 1 is used.
         if (PlayerPrefs.HasKey("selectedBike"))
         {
-            num = PlayerPrefs.GetInt("selectedBike");
+            selectedBike = PlayerPrefs.GetInt("selectedBike");
         }
         else
         {
-            num = 1;
+            selectedBike = 1;
         }
 
         // Each bike prefab must set myBikeNumber to its own number, or the spawned copy replaces
         // itself again in its Start.
-        if (myBikeNumber == num)
+        if (myBikeNumber == selectedBike)
             return;
 
 
-        switch (num)
+        switch (selectedBike)
         {
             case 1:
                 tempBike = Instantiate(bike1, this.gameObject.transform.position, Quaternion.identity) as GameObject;
