@@ -17,8 +17,7 @@ public class Full_ads : MonoBehaviour
         }
         else
         {
-            int num = Random.Range(0, 100);
-            if (ChanceToShow > num)
+            if (ChanceToShow > Random.Range(0, 100))
             {
                 Show_Hide_Panel(true);
             }
