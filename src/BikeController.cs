@@ -306,13 +306,13 @@ public class BikeController : MonoBehaviour
         switch (selectedBike)
         {
             case 1:
-                tempBike = Instantiate(bike1, this.gameObject.transform.position, Quaternion.identity) as GameObject;
+                tempBike = Instantiate(bike1, this.gameObject.transform.position, Quaternion.identity);
                 break;
             case 2:
-                tempBike = Instantiate(bike2, this.gameObject.transform.position, Quaternion.identity) as GameObject;
+                tempBike = Instantiate(bike2, this.gameObject.transform.position, Quaternion.identity);
                 break;
             case 3:
-                tempBike = Instantiate(bike3, this.gameObject.transform.position, Quaternion.identity) as GameObject;
+                tempBike = Instantiate(bike3, this.gameObject.transform.position, Quaternion.identity);
                 break;
 
         }

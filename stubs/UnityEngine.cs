@@ -14,16 +14,16 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Engine.destroyed.Add((GameObject)obj);
 
         // Copies the object and its components (fields copied as they are) into the scene.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            var source = (GameObject)original;
+            var source = original as GameObject;
             var copy = new GameObject(source.name + "(Clone)") { tag = source.tag };
             copy.transform.position = position;
             foreach (var component in source.components.Where(c => !(c is Transform)))
             {
                 copy.Attach((Component)component.MemberwiseClone());
             }
-            return copy;
+            return copy as T;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Component =>
